@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DegoBehaviour : MonoBehaviour {
+	
+	public CarboardController board;
+	void Start () {
+	}
+}

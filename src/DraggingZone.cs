@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using DG.Tweening;
+
+/// <summary>
+/// Forwards drag events on this UI zone to the camera controller. The end call receives only the
+/// final frame's delta.
+/// </summary>
+public class DraggingZone : MonoBehaviour, IDragHandler, IEventSystemHandler, IEndDragHandler, IBeginDragHandler
+{
+
+    public void OnDrag(PointerEventData eventData)
+    {
+        SimpleCamController.instance.DoOrbit(eventData.delta);
+    }
+
+    public void OnBeginDrag(PointerEventData eventData)
+    {
+        SimpleCamController.instance.OnStartOrbit(eventData);
+    }
+
+    public void OnEndDrag(PointerEventData eventData)
+    {
+        SimpleCamController.instance.OnFinishOrbit(eventData.delta);
+    }
+}
