@@ -11,16 +11,16 @@ public class DraggingZone : MonoBehaviour, IDragHandler, IEventSystemHandler, IE
 
     public void OnDrag(PointerEventData eventData)
     {
-        SimpleCamController.instance.DoOrbit(eventData.delta);
+        SimpleSmoothMouseLook.instance.DoOrbit(eventData.delta);
     }
 
     public void OnBeginDrag(PointerEventData eventData)
     {
-        SimpleCamController.instance.OnStartOrbit(eventData);
+        SimpleSmoothMouseLook.instance.OnStartOrbit(eventData);
     }
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        SimpleCamController.instance.OnFinishOrbit(eventData.delta);
+        SimpleSmoothMouseLook.instance.OnFinishOrbit(eventData.delta);
     }
 }

@@ -5,7 +5,7 @@ public class ElevatorDoorBehaviour : OpenCloseBehaviour
     {
         // While closed and the player holds a crafting recipe item, the item is consumed instead
         // of the door opening. Any other touch opens or closes it as usual.
-        if (state == OpenCloseState.closed
+        if (state == OpenCloseBehaviour.openState.CLOSED
             && PlayersManager.instance.GetCurrentController().hasObjectOnHand
             && PlayersManager.instance.GetCurrentController().objectOnHand.GetComponent<CraftingRecipeBehaviour>())
         {

@@ -1,0 +1,5 @@
+public enum AchievementTarget
+{
+	COMPLETE,
+	REPETITION
+}

@@ -1,0 +1,4 @@
+public class AchievementUnit
+{
+	public bool completed;
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CustomAmbientAudio : MonoBehaviour
+{
+	public void OnEnterZone()
+	{
+	}
+
+	public void OnExitZone()
+	{
+	}
+}

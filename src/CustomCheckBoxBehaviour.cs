@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A checkbox of the menu.
+/// </summary>
+public class CustomCheckBoxBehaviour : MonoBehaviour
+{
+}

@@ -1,0 +1,5 @@
+public enum DieType
+{
+	NUN,
+	FIRE
+}

@@ -1,0 +1,4 @@
+public class DifficultyOptionButton : RankingOptionButton
+{
+	public Difficulty difficulty;
+}

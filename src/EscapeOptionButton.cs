@@ -1,0 +1,4 @@
+public class EscapeOptionButton : RankingOptionButton
+{
+	public EscapeOption escapeType;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GarageTouchable : MonoBehaviour
+{
+	public GarageDoorButtonBehaviour interior;
+}

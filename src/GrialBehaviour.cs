@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GrialBehaviour : MonoBehaviour
+{
+	public bool setRotation;
+}

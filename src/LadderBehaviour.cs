@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LadderBehaviour : MonoBehaviour
+{
+	public Transform nodelink;
+}

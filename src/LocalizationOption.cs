@@ -1,0 +1,5 @@
+public enum LocalizationOption
+{
+	WORLD,
+	DEVELOPERS
+}

@@ -1,0 +1,4 @@
+public class LocalizationOptionButton : RankingOptionButton
+{
+	public LocalizationOption locType;
+}

@@ -1,0 +1,6 @@
+public enum MiniGameTargetType
+{
+	Points,
+	Penalty,
+	Time
+}

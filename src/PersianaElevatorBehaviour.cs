@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PersianaElevatorBehaviour : TouchableElement
+{
+	public bool canUse;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PlayerRagDoll : MonoBehaviour
+{
+	public void OnDie(DieType type)
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PushBehaviour : MonoBehaviour
+{
+	public void ContactWithNun()
+	{
+	}
+}

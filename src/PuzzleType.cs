@@ -1,0 +1,10 @@
+public enum PuzzleType
+{
+	Basic,
+	AimGame,
+	Skeleton,
+	Doll,
+	GumsGun,
+	Labyrinth,
+	Cemetery
+}

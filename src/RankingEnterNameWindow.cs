@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class RankingEnterNameWindow : MonoBehaviour
+{
+	public void OnGetError()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The wooden locker of the secret door.
+/// </summary>
+public class SecretDoorLockerWoodBehaviour : OpenCloseBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class StonesBehaviour : MonoBehaviour
+{
+	public void OnChapterIsCompleted()
+	{
+	}
+}

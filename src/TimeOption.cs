@@ -1,0 +1,5 @@
+public enum TimeOption
+{
+	DAILY,
+	WEEKLY
+}

@@ -1,0 +1,4 @@
+public class TimeOptionButton : RankingOptionButton
+{
+	public TimeOption timeType;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TrapDoorBlockerBehaviour : MonoBehaviour
+{
+	public void OnRemovedClavo(Transform clavo)
+	{
+	}
+}

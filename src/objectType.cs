@@ -1,0 +1,5 @@
+public enum objectType
+{
+	DOOR,
+	DRAWER
+}
