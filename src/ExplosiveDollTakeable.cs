@@ -160,6 +160,8 @@ public class ExplosiveDollTakeable : TakeableObject
         {
             WastedAmmunition();
             PrefabReferences.instance.CreateExplosion(transform.position);
+            GameUIController.instance.startDollButton.SetActive(false);
+            GameUIController.instance.rechargeGunButton.SetActive(videoAvailable);
         }
         base.OnStartFire();
     }

@@ -1,8 +1,12 @@
+using DarkTonic.MasterAudio;
 using UnityEngine;
 
 public class PrefabReferences : MonoBehaviour
 {
 	public static PrefabReferences instance;
+
+	public GameObject explosionPrefab;
+	public float explosionNoiseDistance = 40f;
 
 	void Awake()
 	{
@@ -11,5 +15,13 @@ public class PrefabReferences : MonoBehaviour
 
 	public void CreateExplosion(Vector3 pos)
 	{
+		Instantiate(explosionPrefab, pos, Quaternion.identity);
+		MasterAudio.PlaySound3DAtVector3("explosion", pos);
+		foreach (ChickenBehaviour chicken in FindObjectsOfType<ChickenBehaviour>())
+		{
+			chicken.TryExplodeChicken(pos);
+		}
+		NunDriverController.instance.OnExplode(pos);
+		NunsManager.instance.AddNoise(pos, explosionNoiseDistance);
 	}
 }
