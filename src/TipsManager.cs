@@ -105,7 +105,7 @@ public class TipsManager : MonoBehaviour
     public string GetTipKey()
     {
         tipName = "";
-        bool isPlayingChapter = TvBehaviour.instance.currentChapter != null;
+        bool isPlayingChapter = TvBehaviour.instance.playingChapter;
 
         // puzzles[0] is taken as the basic puzzle, so list order matters. Once it is complete,
         // tips come from the bunker or the current case.
