@@ -37,6 +37,13 @@ public class TakeableObject : TouchableElement
 		player.objectOnHand = this;
 		player.hasObjectOnHand = true;
 		TipsManager.instance.OnTakeItem(id);
+		// The current chapter ends when its mask piece is taken (the aim game's piece when it has none).
+		TvBehaviour tv = TvBehaviour.instance;
+		if (tv != null && tv.playingChapter && (tv.currentChapter.maskPieceToCollect != null ? tv.currentChapter.maskPieceToCollect == gameObject : MiniGameLogicBehaviour.instance != null && MiniGameLogicBehaviour.instance.maskPiece == this))
+		{
+			DeActivateItem();
+			tv.ChapterCompleted();
+		}
 	}
 
 	/// <summary>

@@ -1,10 +1,14 @@
 using UnityEngine;
 
+/// <summary>
+/// The cemetery: the last chapter opens it.
+/// </summary>
 public class TombsManager : MonoBehaviour
 {
 	public static TombsManager instance;
 
 	public StonesBehaviour stonesBehaviour;
+	public GameObject openedCemetery;
 
 	void Awake()
 	{
@@ -13,5 +17,6 @@ public class TombsManager : MonoBehaviour
 
 	public void OpenCemetery()
 	{
+		openedCemetery.SetActive(true);
 	}
 }

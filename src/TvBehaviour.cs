@@ -316,7 +316,7 @@ public class TvBehaviour : TouchableElement
 			UsedCemeteryChapterItem();
 		}
 
-		if (chapters.FindAll(c => c.completed).Count == 5)
+		if (chapters.FindAll(c => c.completed).Count == 6)
 		{
 			grial_cup.gameObject.SetActive(false);
 		}
