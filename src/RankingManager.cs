@@ -379,7 +379,7 @@ public class RankingManager : MonoBehaviour
 
             if (elapsedTimeRecordMode.Hours == 0)
             {
-                GameUIController.instance.recordModeTimerTxt.text = string.Format("{0}:{1}.{2}", elapsedTimeRecordMode.Minutes.ToString("00"), elapsedTimeRecordMode.Seconds.ToString("00"), elapsedTimeRecordMode.Milliseconds);
+                GameUIController.instance.recordModeTimerTxt.text = string.Format("{0}:{1}.{2}", elapsedTimeRecordMode.Minutes.ToString("00"), elapsedTimeRecordMode.Seconds.ToString("00"), elapsedTimeRecordMode.Milliseconds.ToString("000"));
             }
             else
             {
@@ -671,10 +671,9 @@ public class RankingManager : MonoBehaviour
         int addedItems = 0;
         int lastAdded = toData.rankings.Count;
 
-        // The bound is Count-1, so the last daily entry is never merged. Each daily row goes in
-        // ahead of the first weekly row that is slower. A player already listed is replaced only
+        // Each daily row goes in ahead of the first weekly row that is slower. A player already listed is replaced only
         // when the daily time beats the weekly one.
-        for (int i = 0; i < fromData.rankings.Count-1; i++)
+        for (int i = 0; i < fromData.rankings.Count; i++)
         {
             RankingItemData fromDataPosition = fromData.rankings[i];           
             // Find returns the first slower entry in list order. The weekly list comes from the
@@ -732,10 +731,8 @@ public class RankingManager : MonoBehaviour
             if (logEnabled)
                 Debug.Log("Eliminar " + addedItems + " records");
 
-            // This trims the rows pushed past the end by inserts, counting from lastAdded, which
-            // is the length after the last append (or the length at entry). Inserts of players
-            // already listed do not count, because they also removed a row.
-            toData.rankings.RemoveRange(lastAdded, addedItems-1);
+            // This trims the rows pushed past the 100 kept.
+            if (toData.rankings.Count > maxRankingAmount) toData.rankings.RemoveRange(maxRankingAmount, toData.rankings.Count - maxRankingAmount);
             // Resets lastLoadedTime on the weekly combination. This restarts its refresh countdown
             // in UpdateRankingRoutine.
             toData.OnUpdateData(toData.rankings);
