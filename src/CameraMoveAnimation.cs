@@ -1,5 +1,9 @@
 using UnityEngine;
+using DG.Tweening;
 
+/// <summary>
+/// The camera's scripted moves (tweens on this transform) and the player's ragdoll.
+/// </summary>
 public class CameraMoveAnimation : MonoBehaviour
 {
 	public static CameraMoveAnimation instance;
@@ -14,5 +18,6 @@ public class CameraMoveAnimation : MonoBehaviour
 
 	public void StopAllAnimations()
 	{
+		transform.DOKill();
 	}
 }

@@ -1,5 +1,4 @@
 public enum DieType
 {
-	NUN,
 	FIRE
 }

@@ -16,6 +16,12 @@ public class EasterEggsManager : MonoBehaviour
 		// The last instance to wake becomes the shared one.
 		instance = this;
 	}
+
+	void Start()
+	{
+		if(VariablesGlobales.ownName)
+			IsEasterEgg(VariablesGlobales.playerOwnName);
+	}
 	
 
 	/// <summary>
