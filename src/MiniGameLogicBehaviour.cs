@@ -327,6 +327,7 @@ public class MiniGameLogicBehaviour : MonoBehaviour {
 	public IEnumerator StartRound() {
 		int count = UnityEngine.Random.Range(2,4);
 		count = 4;
+		currentTargetInUse += count;
 	
 		for (var i = 0; i < count; i++) {
 
@@ -359,11 +360,10 @@ public class MiniGameLogicBehaviour : MonoBehaviour {
 			matchTargets.Add(tdata);
 
 			tdata.inUse = true;
-			currentTargetInUse++;
 
 			// The short extra pause is only taken before the last target of a round, when it is
 			// not dynamic.
-			if (!tdata.dynamic && (currentTargetInUse == count) && (UnityEngine.Random.value > 0.5f)) {
+			if (!tdata.dynamic && (i == count - 1) && (UnityEngine.Random.value > 0.5f)) {
 				yield return new WaitForSeconds(UnityEngine.Random.Range(1f,2f));
 			}
 
@@ -378,7 +378,7 @@ public class MiniGameLogicBehaviour : MonoBehaviour {
 
 	/// <summary>
 	/// A new round starts only once every target from the current one has finished, since
-	/// currentTargetInUse counts targets that are started but not yet complete.
+	/// currentTargetInUse counts the round's targets that are not yet complete.
 	/// </summary>
 	public void OnTargetComplete() {
 		currentTargetInUse--;
