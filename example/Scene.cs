@@ -4,13 +4,10 @@ using DarkTonic.MasterAudio;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Analytics;
-using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Builds a scene in code, as Unity would load it: objects are made under an inactive root, their
-/// fields set, then Start wakes them all.
+/// The host's part of building a scene in code, as Unity would load it: objects are made under an
+/// inactive root, their fields set, then Start wakes them all. The example and the tests use it.
 /// </summary>
 public static class Scene
 {
@@ -27,7 +24,7 @@ public static class Scene
         Engine.Reset();
         if (!keepPrefs)
         {
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-scene-" + Environment.ProcessId);
             PlayerPrefs.DeleteAll();
         }
         MasterAudio.requests.Clear();
