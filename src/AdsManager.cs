@@ -18,15 +18,13 @@ public class AdsManager : MonoBehaviour
 
 	public void ShowRewardedAd(string placement)
 	{
-		HZIncentivizedShowOptions options = new HZIncentivizedShowOptions();
-		options.Tag = placement;
-		HZIncentivizedAd.ShowWithOptions(options);
+		HZIncentivizedAd.Show(placement);
 	}
 
 	// Only an ad watched to the end pays its reward.
 	void OnRewardedAdDisplay(string state, string placement)
 	{
-		if (state == "incentivized_result_complete" && placement == "rechargedoll")
+		if (state == "completed" && placement == "rechargedoll")
 		{
 			ExplosiveDollTakeable doll = PlayersManager.instance.GetCurrentController().objectOnHand as ExplosiveDollTakeable;
 			if (doll != null)

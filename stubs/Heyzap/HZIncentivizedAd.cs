@@ -5,11 +5,6 @@ using System.Collections.Generic;
 
 namespace Heyzap
 {
-    public class HZIncentivizedShowOptions
-    {
-        public string Tag;
-    }
-
     public static class HZIncentivizedAd
     {
         public delegate void AdDisplayListener(string state, string tag);
@@ -33,11 +28,11 @@ namespace Heyzap
             listener = displayListener;
         }
 
-        public static void ShowWithOptions(HZIncentivizedShowOptions options)
+        public static void Show(string tag)
         {
-            if (ready.Remove(options.Tag) && listener != null)
+            if (ready.Remove(tag) && listener != null)
             {
-                listener("incentivized_result_complete", options.Tag);
+                listener("completed", tag);
             }
         }
     }

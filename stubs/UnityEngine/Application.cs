@@ -60,7 +60,6 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { Prefs.Remove(key); }
         public static void DeleteAll() { Prefs.Clear(); }
 
         static string Get(string key, char type)

@@ -100,12 +100,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            IEnumerator routine = Engine.CallMessage(this, methodName, value) as IEnumerator;
+            IEnumerator routine = Engine.CallMessage(this, methodName, null) as IEnumerator;
             return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
         }
 

@@ -119,7 +119,6 @@ namespace UnityEngine
         public Collider collider;
         public ContactPoint[] contacts = new ContactPoint[0];
         public Vector3 impulse;
-        public Vector3 relativeVelocity;
 
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }

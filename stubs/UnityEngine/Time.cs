@@ -13,12 +13,11 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
     }
 
-    public enum LogType { Error = 0, Warning = 2, Log = 3 }
+    public enum LogType { Error = 0, Log = 3 }
 
     public static class Debug
     {
         public static void Log(object message) { Write(message, LogType.Log); }
-        public static void LogWarning(object message) { Write(message, LogType.Warning); }
         public static void LogError(object message) { Write(message, LogType.Error); }
 
         static void Write(object message, LogType type)
