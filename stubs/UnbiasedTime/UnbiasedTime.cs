@@ -1,5 +1,5 @@
 // Stand-in for Unbiased Time (the plug-in isn't available here): the current time of the game's
-// world, the moment the process started plus the game time stepped since (Time.realtimeSinceStartup).
+// world, the moment the process started plus the game time stepped since.
 using System;
 
 public class UnbiasedTime
@@ -10,6 +10,6 @@ public class UnbiasedTime
 
     public DateTime Now()
     {
-        return started + TimeSpan.FromSeconds(UnityEngine.Time.realtimeSinceStartup);
+        return started + TimeSpan.FromSeconds(UnityEngine.Time.stepped);
     }
 }

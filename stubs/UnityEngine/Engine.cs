@@ -63,7 +63,7 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
-            Time.realtimeSinceStartup += deltaTime;
+            Time.stepped += deltaTime;
             Time.frameCount++;
 
             foreach (MonoBehaviour mb in Behaviours<MonoBehaviour>().Where(b => !b.started).ToList())

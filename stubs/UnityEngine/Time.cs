@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Time and Debug (Unity isn't available here). Engine.Step moves the
-// clock; realtimeSinceStartup is the game time stepped since the process started.
+// clock.
 using System;
 
 namespace UnityEngine
@@ -8,9 +8,11 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float fixedDeltaTime = 0.02f;
+
+        /// <summary>The game time stepped since the process started, kept exactly.</summary>
+        internal static double stepped;
     }
 
     public enum LogType { Error = 0, Log = 3 }
