@@ -38,11 +38,6 @@ namespace DG.Tweening
                 if (delay > 0) return;
                 deltaTime = -delay;
             }
-            if (!begun)
-            {
-                begun = true;
-                begin?.Invoke();
-            }
             elapsed += deltaTime;
             Complete(elapsed >= duration);
         }

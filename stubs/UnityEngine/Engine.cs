@@ -66,14 +66,16 @@ namespace UnityEngine
             Time.stepped += deltaTime;
             Time.frameCount++;
 
-            foreach (MonoBehaviour mb in Behaviours<MonoBehaviour>().Where(b => !b.started).ToList())
+            List<Behaviour> behaviours = Behaviours();
+            List<MonoBehaviour> monos = behaviours.OfType<MonoBehaviour>().ToList();
+            foreach (MonoBehaviour mb in monos)
             {
                 if (!mb.isActiveAndEnabled || mb.started) continue;
                 mb.started = true;
                 if (CallMessage(mb, "Start", null) is IEnumerator routine) StartCoroutine(mb, routine, "Start");
             }
-            foreach (MonoBehaviour mb in Behaviours<MonoBehaviour>().Where(b => b.started).ToList())
-                if (mb.isActiveAndEnabled) CallMessage(mb, "Update", null);
+            foreach (MonoBehaviour mb in monos)
+                if (mb.started && mb.isActiveAndEnabled) CallMessage(mb, "Update", null);
 
             foreach (var inv in invokes.Where(i => i.due <= Time.time + 1e-5f).ToList())
             {
@@ -85,12 +87,12 @@ namespace UnityEngine
                 if (!c.done && c.lastFrame != Time.frameCount && Ready(c)) Advance(c);
             coroutines.RemoveAll(c => c.done);
 
-            foreach (Behaviour b in Behaviours<Behaviour>().ToList())
+            foreach (Behaviour b in behaviours)
                 if (b.isActiveAndEnabled) b.EngineUpdate(deltaTime);
             Frame?.Invoke(deltaTime);
 
-            foreach (MonoBehaviour mb in Behaviours<MonoBehaviour>().Where(b => b.started).ToList())
-                if (mb.isActiveAndEnabled) CallMessage(mb, "LateUpdate", null);
+            foreach (MonoBehaviour mb in monos)
+                if (mb.started && mb.isActiveAndEnabled) CallMessage(mb, "LateUpdate", null);
 
             foreach (Object o in toDestroy.ToList()) DestroyNow(o);
             toDestroy.Clear();
@@ -125,9 +127,10 @@ namespace UnityEngine
             return objects.Where(g => !g.destroyed);
         }
 
-        static IEnumerable<T> Behaviours<T>() where T : Behaviour
+        /// <summary>The awake behaviours at the start of a frame; each phase checks them again as it reaches them.</summary>
+        static List<Behaviour> Behaviours()
         {
-            return objects.ToList().SelectMany(g => g.components.ToList()).OfType<T>().Where(b => b.awoken && !b.destroyed);
+            return objects.SelectMany(g => g.components).OfType<Behaviour>().Where(b => b.awoken && !b.destroyed).ToList();
         }
 
         internal static void QueueDestroy(Object o)
