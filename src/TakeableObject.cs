@@ -102,7 +102,10 @@ public class TakeableObject : TouchableElement
 		SetPhysics(true);
 	}
 
-	void ClearHand()
+	/// <summary>
+	/// Takes the item out of the current player's hand, where it is.
+	/// </summary>
+	public void ClearHand()
 	{
 		PlayerController player = PlayersManager.instance.GetCurrentController();
 		if (player.objectOnHand == this)

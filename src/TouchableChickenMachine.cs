@@ -24,8 +24,7 @@ public class TouchableChickenMachine : TouchableElement
 		{
 			return;
 		}
-		player.objectOnHand = null;
-		player.hasObjectOnHand = false;
+		chicken.ClearHand();
 		chicken.transform.parent = chickenPlace;
 		chicken.transform.localPosition = Vector3.zero;
 		chicken.GetComponent<Collider>().enabled = true;
