@@ -55,6 +55,14 @@ public static class Scene
         return box;
     }
 
+    /// <summary>An object with a box of the given size straight ahead of the player's eyes, at distance z.</summary>
+    public static T Ahead<T>(string name, float z, float size) where T : Component
+    {
+        T c = Add<T>(name, new Vector3(0, 0.6f, z));
+        Box(c.gameObject, new Vector3(size, size, size));
+        return c;
+    }
+
     /// <summary>
     /// The player standing at the origin looking along +z from eye height, its hand, the look
     /// camera, the messages, the tips and the game UI with its buttons.

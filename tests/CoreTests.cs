@@ -19,18 +19,10 @@ public class CoreTests
         Scene.tips.puzzles.Add(new Puzzle { items = new List<PuzzleItem> { tipItem }, steps = new List<PuzzleStep>() });
     }
 
-    /// <summary>An object straight ahead of the player's eyes, at distance z.</summary>
-    static T Ahead<T>(string name, float z) where T : Component
-    {
-        T c = Scene.Add<T>(name, new Vector3(0, 0.6f, z));
-        Scene.Box(c.gameObject, new Vector3(0.4f, 0.4f, 0.4f));
-        return c;
-    }
-
     [Fact]
     public void ActionTakesTheItemLookedAtAndDropReleasesIt()
     {
-        item = Ahead<TakeableObject>("Key", 1f);
+        item = Scene.Ahead<TakeableObject>("Key", 1f, 0.4f);
         item.id = 7;
         item.gameObject.AddComponent<Rigidbody>();
         Scene.Start();
@@ -55,7 +47,7 @@ public class CoreTests
     [Fact]
     public void ActionOpensAndClosesADoorButNotOneClosedForever()
     {
-        var door = Ahead<OpenCloseBehaviour>("Door", 1f);
+        var door = Scene.Ahead<OpenCloseBehaviour>("Door", 1f, 0.4f);
         Scene.Start();
 
         Scene.ui.OnActionButton();
@@ -82,7 +74,7 @@ public class CoreTests
     [Fact]
     public void ElementsOutOfReachOrNotInteractuableAreNotTouched()
     {
-        var far = Ahead<OpenCloseBehaviour>("FarDoor", 2.5f);
+        var far = Scene.Ahead<OpenCloseBehaviour>("FarDoor", 2.5f, 0.4f);
         Scene.Start();
         Scene.ui.OnActionButton();
         Assert.Equal(OpenCloseBehaviour.openState.CLOSED, far.state);

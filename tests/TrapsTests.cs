@@ -25,13 +25,6 @@ public class TrapsTests
         floor.tag = "Floor";
     }
 
-    static T Ahead<T>(string name, float z) where T : Component
-    {
-        T c = Scene.Add<T>(name, new Vector3(0, 0.6f, z));
-        Scene.Box(c.gameObject, new Vector3(0.2f, 0.2f, 0.2f));
-        return c;
-    }
-
     static void Hit(Component c, Collider other, float impulse)
     {
         c.SendMessage("OnCollisionEnter", new Collision { collider = other, impulse = new Vector3(0, impulse, 0), contacts = new[] { new ContactPoint { point = c.transform.position } } });
@@ -52,7 +45,7 @@ public class TrapsTests
     [Fact]
     public void CookiesBoxBreaksDroppedFromFiveAndOnlyHintsFromTwo()
     {
-        var box = Ahead<CookiesBoxBehaviour>("CookiesBox", 1f);
+        var box = Scene.Ahead<CookiesBoxBehaviour>("CookiesBox", 1f, 0.2f);
         box.gameObject.AddComponent<Rigidbody>();
         box.fallSound = "box_fall";
         box.tapa = Scene.Add("Lid", default(Vector3), box.transform).transform;
@@ -82,7 +75,7 @@ public class TrapsTests
     [Fact]
     public void TrapDoorTouchedFallsAndSwitchesOnTriggerAndLinkAndResetRestoresIt()
     {
-        var door = Ahead<WoodTrapDoorBehaviour>("TrapDoor", 1f);
+        var door = Scene.Ahead<WoodTrapDoorBehaviour>("TrapDoor", 1f, 0.2f);
         var body = door.gameObject.AddComponent<Rigidbody>();
         door.forceVector = new Vector3(0, 0, 2);
         door.nunEntranceTrigger = Scene.Add("NunEntrance");
@@ -128,7 +121,7 @@ public class TrapsTests
         var planks = blocker.gameObject.AddComponent<Rigidbody>();
         planks.isKinematic = true;
         blocker.door = door;
-        var nails = new List<ClavoBehaviour> { Ahead<ClavoBehaviour>("Nail1", 1f), Ahead<ClavoBehaviour>("Nail2", 1.2f) };
+        var nails = new List<ClavoBehaviour> { Scene.Ahead<ClavoBehaviour>("Nail1", 1f, 0.2f), Scene.Ahead<ClavoBehaviour>("Nail2", 1.2f, 0.2f) };
         nails.ForEach(n => { n.blocker = blocker; blocker.clavos.Add(n.transform); });
         var hammer = Scene.Add<TakeableObject>("Hammer", new Vector3(0, -3, 0));
         hammer.id = 30;
@@ -157,11 +150,11 @@ public class TrapsTests
     {
         var items = new List<TouchableElement>
         {
-            Ahead<DenisItemBehaviour>("Denis", 1f), Ahead<DisowskyItemBehaviour>("Disowsky", 1f),
-            Ahead<FebatistaItemBehaviour>("Febatista", 1f), Ahead<FeromonasItemBehaviour>("Feromonas", 1f),
-            Ahead<FunHouseItemBehaviour>("FunHouse", 1f), Ahead<zbingzItemBehaviour>("zbingz", 1f),
+            Scene.Ahead<DenisItemBehaviour>("Denis", 1f, 0.2f), Scene.Ahead<DisowskyItemBehaviour>("Disowsky", 1f, 0.2f),
+            Scene.Ahead<FebatistaItemBehaviour>("Febatista", 1f, 0.2f), Scene.Ahead<FeromonasItemBehaviour>("Feromonas", 1f, 0.2f),
+            Scene.Ahead<FunHouseItemBehaviour>("FunHouse", 1f, 0.2f), Scene.Ahead<zbingzItemBehaviour>("zbingz", 1f, 0.2f),
         };
-        var underwear = Ahead<UnderWearBehaviour>("UnderWear", 1f);
+        var underwear = Scene.Ahead<UnderWearBehaviour>("UnderWear", 1f, 0.2f);
         underwear.totakeItem = Scene.Add<TakeableObject>("Pants", new Vector3(4, 0, 0));
         Scene.Start();
 
