@@ -535,9 +535,9 @@ public class RankingManager : MonoBehaviour
     {
         if (combination.rankings.Count == 0)
         {
-            // With an empty list the player's own time becomes the only row. Position 0 and days 1
-            // are fixed values here.
-            combination.rankings.Add(new RankingItemData(0, ServerManager.instance.playerID, AdsManager.instance.GetCountryCodeFromPrefs(), rankingName, 1, GetFormatedFloat(score), score));
+            // With an empty list the player's own time becomes the only row. Days 1 is a fixed
+            // value here.
+            combination.rankings.Add(new RankingItemData(1, ServerManager.instance.playerID, AdsManager.instance.GetCountryCodeFromPrefs(), rankingName, 1, GetFormatedFloat(score), score));
         }
         else
         {
@@ -581,6 +581,9 @@ public class RankingManager : MonoBehaviour
                 }
             }
         }
+
+        // Rows are numbered from 1 by their place, as the server numbers them.
+        for (int i = 0; i < combination.rankings.Count; i++) combination.rankings[i].position = i + 1;
     }
 
     public void OnGetRankings()
@@ -737,6 +740,8 @@ public class RankingManager : MonoBehaviour
             // in UpdateRankingRoutine.
             toData.OnUpdateData(toData.rankings);
         }
+
+        for (int i = 0; i < toData.rankings.Count; i++) toData.rankings[i].position = i + 1;
 
         RefreshRankingsUI();
     }

@@ -186,6 +186,8 @@ public class RankingTests : IDisposable
         Post("B", 20);
         rm.selectedTimeButton = weekly;
         Scene.Start();
+        rm.rankingName = "B";
+        sm.playerID = 2;
         rm.ShowWindow();
         Until(() => !rm.loadingPanel.activeSelf);
         Post("C", 5);
@@ -197,5 +199,7 @@ public class RankingTests : IDisposable
         weekly.OnClickButton();
         Assert.False(rm.loadingPanel.activeSelf);
         Assert.Equal(new[] { "C 00:05.000", "D 00:06.000", "A 00:10.000", "B 00:20.000", "E 00:30.000" }, Shown());
+        Assert.Equal("4", rm.ownRankingItem.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal(new[] { 1, 2, 3, 4, 5 }, rm.currentCombination.rankings.Select(r => r.position));
     }
 }
