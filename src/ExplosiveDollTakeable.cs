@@ -161,7 +161,7 @@ public class ExplosiveDollTakeable : TakeableObject
             WastedAmmunition();
             PrefabReferences.instance.CreateExplosion(transform.position);
             GameUIController.instance.startDollButton.SetActive(false);
-            GameUIController.instance.rechargeGunButton.SetActive(videoAvailable);
+            GameUIController.instance.rechargeGunButton.SetActive(AdsManager.instance.isRewardedAdReady("rechargedoll"));
         }
         base.OnStartFire();
     }

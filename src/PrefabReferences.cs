@@ -21,7 +21,7 @@ public class PrefabReferences : MonoBehaviour
 		{
 			chicken.TryExplodeChicken(pos);
 		}
-		NunDriverController.instance.OnExplode(pos);
 		NunsManager.instance.AddNoise(pos, explosionNoiseDistance);
+		NunDriverController.instance.OnExplode(pos);
 	}
 }

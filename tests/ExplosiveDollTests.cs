@@ -1,3 +1,4 @@
+using DarkTonic.MasterAudio;
 using Heyzap;
 using Pathfinding;
 using UnityEngine;
@@ -91,6 +92,7 @@ public class ExplosiveDollTests
         Assert.True(start.activeSelf && label.activeSelf);
         Assert.False(recharge.activeSelf);
         Vector3 at = doll.transform.position;
+        nun.sleeping = true;
 
         Scene.ui.OnStartButton();
         Engine.Step(0.02f);
@@ -101,6 +103,7 @@ public class ExplosiveDollTests
         Assert.True(chicken.grilled_chicken.gameObject.activeInHierarchy);
         Assert.Null(chicken.grilled_chicken.transform.parent);
         Assert.Equal(NunDriverController.NunDriverState.DEAD, nun.state);
+        Assert.Equal("StopAllSoundsOfTransform", MasterAudio.requests.FindLast(r => r.transform == nun.transform).call);
         Assert.False(joint.isKinematic);
         Assert.True(joint.GetComponent<Collider>().enabled);
         Assert.Equal(0f, van.anim["enter"].speed);
@@ -130,6 +133,8 @@ public class ExplosiveDollTests
         Assert.True(doll.hasAmmunition && doll.ammunitionGraphics.activeSelf);
         Assert.True(start.activeSelf && label.activeSelf);
         Assert.False(recharge.activeSelf);
+        Scene.ui.OnStartButton();
+        Assert.False(start.activeSelf || recharge.activeSelf);
     }
 
     void Retake()
