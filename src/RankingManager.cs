@@ -685,6 +685,10 @@ public class RankingManager : MonoBehaviour
 
             if (found != null)
             {
+                // The index is taken before any older entry for the same player is removed: that
+                // entry is the slower row found or lies after it, so the index stays right.
+                int indx = toData.rankings.IndexOf(found);
+
                 if (toData.rankings.Exists(r => r.id == fromDataPosition.id))
                 {
                     RankingItemData foundPlayerData = toData.rankings.Find(r => r.id == fromDataPosition.id);
@@ -706,10 +710,6 @@ public class RankingManager : MonoBehaviour
                 {
                     addedItems++;
                 }
-
-                // The index is taken after any older entry for the same player has been removed.
-                // That way the insert lands in the right place in the shortened list.
-                int indx = toData.rankings.IndexOf(found);
 
                 if(logEnabled)
                     Debug.Log("Insertar nuevo ranking con ID" + fromDataPosition.id.ToString() + " en posicion " + indx.ToString());
@@ -839,17 +839,15 @@ public class RankingManager : MonoBehaviour
         {
             TimeSpan timeDif = UnbiasedTime.Instance.Now() - currentCombination.lastLoadedTime;
             
-            // TimeSpan.Minutes is only the 0 to 59 component. A daily list offers refresh after a
-            // full minute and a weekly one after six. Once an hour or more has passed, the check
-            // can miss until Minutes rises past the threshold again.
-            if (currentCombination.time == TimeOption.DAILY && timeDif.Minutes > 0)
+            // A daily list offers refresh after a full minute and a weekly one after six.
+            if (currentCombination.time == TimeOption.DAILY && timeDif.TotalMinutes >= 1)
             {
                 //Diario
                 refreshRankingButton.SetActive(true);
                 
                 yield break;
             }
-            else if(currentCombination.time == TimeOption.WEEKLY && timeDif.Minutes > 5)
+            else if(currentCombination.time == TimeOption.WEEKLY && timeDif.TotalMinutes >= 6)
             {
                 //Semanal
                 refreshRankingButton.SetActive(true);

@@ -100,9 +100,9 @@ public class RankingTests : IDisposable
         Assert.True(done());
     }
 
-    void Post(string name, float time)
+    void Post(string name, float time, int id = 0)
     {
-        var form = new Dictionary<string, string> { { "i", "0" }, { "n", name }, { "p", "" }, { "d", "3" }, { "e", "1" }, { "l", time.ToString(CultureInfo.InvariantCulture) } };
+        var form = new Dictionary<string, string> { { "i", id.ToString() }, { "n", name }, { "p", "" }, { "d", "3" }, { "e", "1" }, { "l", time.ToString(CultureInfo.InvariantCulture) } };
         using (var client = new HttpClient())
             client.PostAsync(sm.serverURL + "/score", new FormUrlEncodedContent(form)).Result.EnsureSuccessStatusCode();
     }
@@ -193,12 +193,13 @@ public class RankingTests : IDisposable
         Post("C", 5);
         Post("D", 6);
         Post("E", 30);
+        Post("B", 15, 2);
         Fetched(daily);
         server.Stop();
 
         weekly.OnClickButton();
         Assert.False(rm.loadingPanel.activeSelf);
-        Assert.Equal(new[] { "C 00:05.000", "D 00:06.000", "A 00:10.000", "B 00:20.000", "E 00:30.000" }, Shown());
+        Assert.Equal(new[] { "C 00:05.000", "D 00:06.000", "A 00:10.000", "B 00:15.000", "E 00:30.000" }, Shown());
         Assert.Equal("4", rm.ownRankingItem.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text);
         Assert.Equal(new[] { 1, 2, 3, 4, 5 }, rm.currentCombination.rankings.Select(r => r.position));
     }
