@@ -315,11 +315,9 @@ public class NunDriverController : AIPath
             // at the world origin is treated as a failure.
             if (nearestTarget != Vector3.zero)
             {
-                // This checks the original target p again rather than nearestTarget, so the result
-                // matches the first IsWay test.
-                if (IsWay(GetFeetPosition(), p))
+                if (IsWay(GetFeetPosition(), nearestTarget))
                 {
-                    destination = p;
+                    destination = nearestTarget;
        
                 }
             }
@@ -888,7 +886,11 @@ public class NunDriverController : AIPath
 
                         // On waking she fetches clean laundry, unless she was carrying the chest's
                         // dirty clothes, in which case she goes back to the car.
-                        if (!takingDirtyClothes)
+                        if (seePlayer)
+                        {
+                            // Fire or sight has already chosen where she runs.
+                        }
+                        else if (!takingDirtyClothes)
                         {
 
                             cleanBaskets = 3;

@@ -119,6 +119,17 @@ public class LaundryVanTests
 	}
 
 	[Fact]
+	public void DriverBurntInHerSleepStillRunsToTheParking()
+	{
+		Scene.Start();
+		car.CallCar();
+		RunUntil(() => nun.sleeping, 120);
+		nun.OnBurnt();
+		RunUntil(() => !nun.fireBody.activeSelf, 30);
+		Assert.True(Vector3.Distance(nun.transform.position, nun.parkingPosition.position) < 0.5f);
+	}
+
+	[Fact]
 	public void NoiseWakesTheSleepingDriverOnlyNearAndWithThePlayerInSight()
 	{
 		Scene.Start();
