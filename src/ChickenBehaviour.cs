@@ -93,9 +93,7 @@ public class ChickenBehaviour : AIPath {
 	public void CrunchDelayed()
 	{
 		RaycastHit hit;
-		// The LayerMask is cast to float, so it lands in the maxDistance argument; the ray uses
-		// the default layers.
-		if (Physics.Raycast(transform.position,Vector3.down, out hit, (float)wall))
+		if (Physics.Raycast(transform.position,Vector3.down, out hit, Mathf.Infinity, wall))
 		{
 			blood.SetActive(true);
             particles.SetActive(true);

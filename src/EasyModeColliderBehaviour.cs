@@ -6,6 +6,7 @@ public class EasyModeColliderBehaviour : MonoBehaviour {
     void Awake()
     {
         // Stores the cut size so DoEnable can restore it after DoDisable zeroes it.
+        if(GetComponent<Pathfinding.NavmeshCut>())
         rect = GetComponent<Pathfinding.NavmeshCut>().rectangleSize;
     }
 	void Start ()

@@ -5,6 +5,7 @@ namespace UnityEngine
 {
     public static class Mathf
     {
+        public const float Infinity = float.PositiveInfinity;
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
