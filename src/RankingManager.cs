@@ -139,11 +139,11 @@ public class RankingManager : MonoBehaviour
 
     public void OnNewFlagAdded(CountryFlag newFlag)
     {
-        foreach (RankingItemBehaviour rB in rankingItems)
+        foreach (RankingItemBehaviour item in rankingItems)
         {
-            if (rB.gameObject.activeSelf && newFlag.code == rB.data.code)
+            if (item.gameObject.activeSelf && newFlag.code == item.data.code)
             {
-                rB.UpdateFlag(newFlag.flag_tex);
+                item.UpdateFlag(newFlag.flag_tex);
             }
         }
     }
@@ -248,13 +248,13 @@ public class RankingManager : MonoBehaviour
         float score = (int)elapsedTimeRecordMode.TotalSeconds + (elapsedTimeRecordMode.Milliseconds / 1000f);
 
         int flooredScore = (int)score;
-        // The names say days and hours, but the values are minutes and seconds. Example: 125.5
+        // Minutes, then seconds with their fraction. Example: 125.5
         // gives 2 and 5.5, formatted as "02:05.500". The integer division happens before
         // FloorToInt, so the call only casts.
-        int days = (int)Mathf.FloorToInt(flooredScore / 60);
-        float hours = (flooredScore % 60) + (score - flooredScore);
+        int minutes = Mathf.FloorToInt(flooredScore / 60);
+        float seconds = (flooredScore % 60) + (score - flooredScore);
 
-        return string.Format("{0}:{1}", days.ToString("00"), hours.ToString("00.000"));
+        return string.Format("{0}:{1}", minutes.ToString("00"), seconds.ToString("00.000"));
     }
 
     public string GetFormatedFloat(float score)
@@ -263,10 +263,10 @@ public class RankingManager : MonoBehaviour
         // Same split as GetLastScoreFormatedString: minutes, then seconds with their fraction. It
         // is used for server scores, the local best and the player's injected entry alike, so all
         // rows show one format.
-        int days = (int)Mathf.FloorToInt(flooredScore / 60);
-        float hours = (flooredScore % 60) + (score - flooredScore);
+        int minutes = Mathf.FloorToInt(flooredScore / 60);
+        float seconds = (flooredScore % 60) + (score - flooredScore);
 
-        return string.Format("{0}:{1}", days.ToString("00"), hours.ToString("00.000"));
+        return string.Format("{0}:{1}", minutes.ToString("00"), seconds.ToString("00.000"));
     }
 
     public void SendScore()
@@ -424,9 +424,9 @@ public class RankingManager : MonoBehaviour
         int counter = 1;
 
         // The response holds both periods. Only the array for the selected one is read.
-        string budgetOption = currentTimeOption == TimeOption.DAILY ? "daily" : "weekly";
+        string periodKey = currentTimeOption == TimeOption.DAILY ? "daily" : "weekly";
 
-        var rankingsToShow = json[budgetOption] as I2.Loc.SimpleJSON.JSONArray;
+        var rankingsToShow = json[periodKey] as I2.Loc.SimpleJSON.JSONArray;
         foreach (I2.Loc.SimpleJSON.JSONClass row in rankingsToShow)
         {
             float timeScore = row["l"].AsFloat;
@@ -552,11 +552,11 @@ public class RankingManager : MonoBehaviour
                 {
                     if (combination.rankings.Count - 1 >= i)
                     {
-                        RankingItemData rituned = combination.rankings[i];
+                        RankingItemData row = combination.rankings[i];
 
                         if (!insertedRecord)
                         {
-                            if (score < rituned.score)
+                            if (score < row.score)
                             {
                                 insertedRecord = true;
 
@@ -609,14 +609,14 @@ public class RankingManager : MonoBehaviour
                     currentCombination.lastRecordUpdated = true;
 
                     bool daily_developers = rankings.Exists(rc => rc.difficulty == currentDifficultyOption && rc.escapeType == currentEscapeOption && rc.time == TimeOption.DAILY && rc.localization == LocalizationOption.DEVELOPERS && rc.lastRecordUpdated);
-                    bool weeekly_developers = rankings.Exists(rc => rc.difficulty == currentDifficultyOption && rc.escapeType == currentEscapeOption && rc.time == TimeOption.WEEKLY && rc.localization == LocalizationOption.DEVELOPERS && rc.lastRecordUpdated);
+                    bool weekly_developers = rankings.Exists(rc => rc.difficulty == currentDifficultyOption && rc.escapeType == currentEscapeOption && rc.time == TimeOption.WEEKLY && rc.localization == LocalizationOption.DEVELOPERS && rc.lastRecordUpdated);
                     bool daily_world = rankings.Exists(rc => rc.difficulty == currentDifficultyOption && rc.escapeType == currentEscapeOption && rc.time == TimeOption.DAILY && rc.localization == LocalizationOption.WORLD && rc.lastRecordUpdated);
                     bool weekly_world = rankings.Exists(rc => rc.difficulty == currentDifficultyOption && rc.escapeType == currentEscapeOption && rc.time == TimeOption.WEEKLY && rc.localization == LocalizationOption.WORLD && rc.lastRecordUpdated);
 
                     // recordSent clears only once the four daily/weekly by world/developers lists
                     // for this difficulty and exit have all taken the local record. Until then,
                     // every one of them opened later still gets it.
-                    if (daily_developers && weeekly_developers && daily_world && weekly_world)
+                    if (daily_developers && weekly_developers && daily_world && weekly_world)
                     {
                         VariablesGlobales.recordSent = false;
                     }
@@ -672,37 +672,36 @@ public class RankingManager : MonoBehaviour
     public void MergeRankings(RankingCombination fromData, RankingCombination toData)
     {
         int addedItems = 0;
-        int lastAdded = toData.rankings.Count;
 
         // Each daily row goes in ahead of the first weekly row that is slower. A player already listed is replaced only
         // when the daily time beats the weekly one.
         for (int i = 0; i < fromData.rankings.Count; i++)
         {
-            RankingItemData fromDataPosition = fromData.rankings[i];           
+            RankingItemData fromRow = fromData.rankings[i];           
             // Find returns the first slower entry in list order. The weekly list comes from the
             // server in ranked order, so this is the insert position that keeps the order.
-            RankingItemData found = toData.rankings.Find(r => r.score > fromDataPosition.score);
+            RankingItemData found = toData.rankings.Find(r => r.score > fromRow.score);
 
             if (found != null)
             {
                 // The index is taken before any older entry for the same player is removed: that
                 // entry is the slower row found or lies after it, so the index stays right.
-                int indx = toData.rankings.IndexOf(found);
+                int insertIndex = toData.rankings.IndexOf(found);
 
-                if (toData.rankings.Exists(r => r.id == fromDataPosition.id))
+                if (toData.rankings.Exists(r => r.id == fromRow.id))
                 {
-                    RankingItemData foundPlayerData = toData.rankings.Find(r => r.id == fromDataPosition.id);
+                    RankingItemData foundPlayerData = toData.rankings.Find(r => r.id == fromRow.id);
 
-                    if (foundPlayerData.score > fromDataPosition.score)
+                    if (foundPlayerData.score > fromRow.score)
                     {
                         if (logEnabled)
-                            Debug.Log(string.Format("El player {0} con tiempo {1} HA mejorado su marca ", fromDataPosition.playerName, fromDataPosition.time));
+                            Debug.Log(string.Format("El player {0} con tiempo {1} HA mejorado su marca ", fromRow.playerName, fromRow.time));
                         
                         toData.rankings.Remove(foundPlayerData);
                     }else
                     {
                         if (logEnabled)
-                            Debug.Log(string.Format("El player {0} con tiempo {1} NO ha mejorado su marca ", fromDataPosition.playerName, fromDataPosition.time));
+                            Debug.Log(string.Format("El player {0} con tiempo {1} NO ha mejorado su marca ", fromRow.playerName, fromRow.time));
                         continue;
                     }
                 }
@@ -712,19 +711,17 @@ public class RankingManager : MonoBehaviour
                 }
 
                 if(logEnabled)
-                    Debug.Log("Insertar nuevo ranking con ID" + fromDataPosition.id.ToString() + " en posicion " + indx.ToString());
+                    Debug.Log("Insertar nuevo ranking con ID" + fromRow.id.ToString() + " en posicion " + insertIndex.ToString());
 
-                toData.rankings.Insert(indx, new RankingItemData(indx, fromDataPosition.id, fromDataPosition.code, fromDataPosition.playerName, fromDataPosition.days, fromDataPosition.time, fromDataPosition.score));
+                toData.rankings.Insert(insertIndex, new RankingItemData(insertIndex, fromRow.id, fromRow.code, fromRow.playerName, fromRow.days, fromRow.time, fromRow.score));
             }
             else
             {
                 // Rows slower than every weekly entry are only appended while the list has fewer
                 // than 100 rows and the player is not yet in it.
-                if (!toData.rankings.Exists(r => r.id == fromDataPosition.id) && toData.rankings.Count < 100)
+                if (!toData.rankings.Exists(r => r.id == fromRow.id) && toData.rankings.Count < maxRankingAmount)
                 {
-                    toData.rankings.Add(new RankingItemData(toData.rankings.Count, fromDataPosition.id, fromDataPosition.code, fromDataPosition.playerName, fromDataPosition.days, fromDataPosition.time, fromDataPosition.score));
-
-                    lastAdded = toData.rankings.Count;
+                    toData.rankings.Add(new RankingItemData(toData.rankings.Count, fromRow.id, fromRow.code, fromRow.playerName, fromRow.days, fromRow.time, fromRow.score));
                 }
             }
         }
@@ -752,11 +749,11 @@ public class RankingManager : MonoBehaviour
         {
             if (currentCombination.rankings.Count - 1 >= i)
             {
-                RankingItemData rituned = currentCombination.rankings[i];
+                RankingItemData row = currentCombination.rankings[i];
 
                 rankingItems[i].gameObject.SetActive(true);
                 
-                rankingItems[i].Configure(rituned);
+                rankingItems[i].Configure(row);
             }
             else
             {
