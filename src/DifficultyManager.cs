@@ -11,7 +11,7 @@ public class DifficultyManager : MonoBehaviour {
 		RenderSettings.fogStartDistance = 2.5f;
 		RenderSettings.fogEndDistance = 5.5f;
 
-		if (VariablesGlobales.difficultyMode == 3)
+		if (VariablesGlobales.difficultyMode == (int)Difficulty.GHOST)
 		{
             mainCamera.farClipPlane = 40;
 
@@ -25,7 +25,7 @@ public class DifficultyManager : MonoBehaviour {
 		}
 
         
-        if (VariablesGlobales.difficultyMode == 4)
+        if (VariablesGlobales.difficultyMode == (int)Difficulty.EXTREME)
 		{
             // The far clip of 8 matches the fog end set below, so nothing past the fog is drawn.
             mainCamera.farClipPlane = 8;
@@ -39,7 +39,7 @@ public class DifficultyManager : MonoBehaviour {
             return;
 		}
 
-        if (VariablesGlobales.difficultyMode == 2)
+        if (VariablesGlobales.difficultyMode == (int)Difficulty.HARD)
 		{
             mainCamera.farClipPlane = 40;
 
@@ -53,7 +53,7 @@ public class DifficultyManager : MonoBehaviour {
             return;
 		}
 
-        if (VariablesGlobales.difficultyMode == 1)
+        if (VariablesGlobales.difficultyMode == (int)Difficulty.NORMAL)
 		{
             mainCamera.farClipPlane = 40;
 
@@ -65,7 +65,7 @@ public class DifficultyManager : MonoBehaviour {
             return;
 		}
 
-        if (VariablesGlobales.difficultyMode == 0)
+        if (VariablesGlobales.difficultyMode == (int)Difficulty.EASY)
 		{
             mainCamera.farClipPlane = 40;
 

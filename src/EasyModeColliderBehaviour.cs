@@ -12,7 +12,7 @@ public class EasyModeColliderBehaviour : MonoBehaviour {
 	void Start ()
 	{
 		// Automatic obstacles are removed in every mode above 0.
-		if(automatic && VariablesGlobales.difficultyMode > 0)
+		if(automatic && VariablesGlobales.difficultyMode > (int)Difficulty.EASY)
 		DoDisable();
 	}
 	

@@ -100,7 +100,7 @@ public class MiniGameLogicBehaviour : MonoBehaviour {
 	}
 
 	public void OnHoldGun() {
-		if (VariablesGlobales.difficultyMode == 4)
+		if (VariablesGlobales.difficultyMode == (int)Difficulty.EXTREME)
 		{
 			lastFogStartDistance = RenderSettings.fogStartDistance;
 			RenderSettings.fogStartDistance = 2;
@@ -115,7 +115,7 @@ public class MiniGameLogicBehaviour : MonoBehaviour {
 	}
 
 	public void OnReleaseGun() {
-		if (VariablesGlobales.difficultyMode == 4)
+		if (VariablesGlobales.difficultyMode == (int)Difficulty.EXTREME)
 		{
 			RenderSettings.fogStartDistance = lastFogStartDistance;
 			RenderSettings.fogEndDistance = lastFogEndDistance;
@@ -215,7 +215,7 @@ public class MiniGameLogicBehaviour : MonoBehaviour {
 		currentTargetInUse = 0;
 		createdBonus = 0;
 
-		// The end time is taken from UnbiasedTime rather than frame time, so a round lasts
+		// The end time is taken from UnbiasedTime rather than frame time, so a game lasts
 		// durationInSeconds of clock time even if frames stall; bonus time later extends this same
 		// value.
 		endTime = UnbiasedTime.Instance.Now();
@@ -248,9 +248,9 @@ public class MiniGameLogicBehaviour : MonoBehaviour {
 
 		// Every target is marked hit and killed before the one-second wait, so no shot can score
 		// between the timer ending and the final score being recorded.
-		foreach (TargetData s in targets) {
-			s.obj.hit = true;
-			s.obj.KillNow();
+		foreach (TargetData target in targets) {
+			target.obj.hit = true;
+			target.obj.KillNow();
 		}
 
 		
@@ -281,7 +281,7 @@ public class MiniGameLogicBehaviour : MonoBehaviour {
 	public void OnAddPoints(int p) {
 		MasterAudio.PlaySound("minigame_win_points");
 
-		// Points stay within 0 to 1000; a miss never drives the score negative.
+		// Points stay within 0 to 1000, as in OnRemovePoints, so a penalty never drives the score negative.
 		currentPoints = Mathf.Clamp(currentPoints + p, 0, 1000);
 
 		// Restarting the coroutine keeps a single counter running, which steps uiPoints by one
@@ -307,16 +307,15 @@ public class MiniGameLogicBehaviour : MonoBehaviour {
 	/// chance, e.g. 2 remaining gives an 80% chance.
 	/// </summary>
 	public bool CreateBonus() {
-		float p = 0.2f;
-		int bonuses = (int) Mathf.Round(matchTargets.Count * p);
+		int bonuses = (int) Mathf.Round(matchTargets.Count * 0.2f);
 
 		// createdBonus can exceed the allowance after rounding, so the difference is clamped to
 		// zero rather than going negative.
 		bonuses = Mathf.Clamp(bonuses - createdBonus, 0, 100);
 
-		float rn = 40 * bonuses;
+		float chancePercent = 40 * bonuses;
 
-		if (UnityEngine.Random.Range(0,100) < rn) {
+		if (UnityEngine.Random.Range(0,100) < chancePercent) {
 			createdBonus++;
 			return true;
 		}
@@ -335,8 +334,8 @@ public class MiniGameLogicBehaviour : MonoBehaviour {
 
 			// Picking from the unused paths needs at least one free entry; an empty list makes
 			// Random.Range(0, 0) return 0 and the index throws.
-			var tempMoves = movements.FindAll(m => !m.inUse);
-			MovementData newMove = tempMoves[UnityEngine.Random.Range(0, tempMoves.Count)];
+			var freeMovements = movements.FindAll(m => !m.inUse);
+			MovementData newMove = freeMovements[UnityEngine.Random.Range(0, freeMovements.Count)];
 
 			// A path is reversed in place, so its start and end stay swapped for later rounds.
 			if (UnityEngine.Random.value > 0.5f) {
@@ -348,8 +347,8 @@ public class MiniGameLogicBehaviour : MonoBehaviour {
 			newMove.inUse = true;
 
 
-			var tempTargetList = targets.FindAll(t => !t.inUse && t.type != MiniGameTargetType.Time);
-			TargetData tdata = tempTargetList[UnityEngine.Random.Range(0, tempTargetList.Count)];
+			var freeTargets = targets.FindAll(t => !t.inUse && t.type != MiniGameTargetType.Time);
+			TargetData tdata = freeTargets[UnityEngine.Random.Range(0, freeTargets.Count)];
 
 
 			// targets[4] is the only Time target that can appear, and only through CreateBonus;

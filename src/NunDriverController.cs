@@ -534,22 +534,22 @@ public class NunDriverController : AIPath
 
         // Difficulty mode 3 turns sight off completely, so the nun never starts a chase from
         // seeing the player.
-        if (VariablesGlobales.difficultyMode == 3)
+        if (VariablesGlobales.difficultyMode == (int)Difficulty.GHOST)
         {
             return;
         }
-        Vector3 playerPos =Vector3.zero;
+        Vector3 toPlayer =Vector3.zero;
         Vector3 myPos = transform.position;
 
         if (IsInFOV())
         {
             if (PlayersManager.instance.isBaby)
             {
-                playerPos = PlayersManager.instance.GetCurrentController().transform.position - myPos;
+                toPlayer = PlayersManager.instance.GetCurrentController().transform.position - myPos;
             }
             else
             {
-                playerPos = PlayersManager.instance.GetCurrentController().eyesTrans.position - (Vector3.up * 0.2f) - myPos;
+                toPlayer = PlayersManager.instance.GetCurrentController().eyesTrans.position - (Vector3.up * 0.2f) - myPos;
             }
         
 
@@ -558,7 +558,7 @@ public class NunDriverController : AIPath
 
             // Sight reaches at most 10 units and only counts when the first collider hit on the
             // check layers is tagged Player.
-            if (Physics.Raycast(myPos, playerPos, out info, 10f, layersToCheckSeePlayer))
+            if (Physics.Raycast(myPos, toPlayer, out info, 10f, layersToCheckSeePlayer))
             {
                 if (info.collider.tag == "Player")
                 {
@@ -793,14 +793,12 @@ public class NunDriverController : AIPath
 
                             if(cleanBaskets == 3)
                             {
-                                int length = elevatorBaskets.Length;
-                                for (int i = 0; i < length; i++)
+                                for (int i = 0; i < elevatorBaskets.Length; i++)
                                 {
 
                                    elevatorBaskets[i].SetActive(false);
                                 }
-                                length = elevatorCleanBaskets.Length;
-                                for (int i = 0; i < length; i++)
+                                for (int i = 0; i < elevatorCleanBaskets.Length; i++)
                                 {
 
                                     elevatorCleanBaskets[i].SetActive(true);
@@ -884,8 +882,9 @@ public class NunDriverController : AIPath
                         yield return new WaitForSeconds(0.1f);
                         canMove = true;
 
-                        // On waking she fetches clean laundry, unless she was carrying the chest's
-                        // dirty clothes, in which case she goes back to the car.
+                        // On waking, unless fire or sight has already chosen her target, she fetches
+                        // clean laundry, or goes back to the car if she was carrying the chest's dirty
+                        // clothes.
                         if (seePlayer)
                         {
                             // Fire or sight has already chosen where she runs.
@@ -1076,8 +1075,7 @@ public class NunDriverController : AIPath
     public bool IsInFOV()
     {
         var LineToPlayer = PlayersManager.instance.GetCurrentController().transform.position - transform.position;
-        var Angle = 0f;
-        Angle = Vector3.Angle(LineToPlayer, transform.forward);
+        var Angle = Vector3.Angle(LineToPlayer, transform.forward);
         // Vector3.Angle returns 0 to 180, so the lower bound never applies and the field of view
         // is the front half space, 180 degrees in total.
         if (Angle >= -90 && Angle <= 90)
@@ -1143,10 +1141,10 @@ public class NunDriverController : AIPath
     {
         if (AstarPath.active != null)
         {
-            GraphNode f = AstarPath.active.GetNearest(from, NNConstraint.Default).node;
-            GraphNode t = AstarPath.active.GetNearest(to, NNConstraint.Default).node;
+            GraphNode fromNode = AstarPath.active.GetNearest(from, NNConstraint.Default).node;
+            GraphNode toNode = AstarPath.active.GetNearest(to, NNConstraint.Default).node;
 
-            if (PathUtilities.IsPathPossible(f, t))
+            if (PathUtilities.IsPathPossible(fromNode, toNode))
             {
                 return true;
             }

@@ -27,13 +27,13 @@ public class Puzzle
     /// Matches on id, not position, while TipsManager reads steps by index, so ids and list order
     /// must agree. Null or empty steps are ignored.
     /// </summary>
-    public void OnCompleteStep(int s)
+    public void OnCompleteStep(int stepId)
     {
         if (steps != null && steps.Count > 0)
         {
-            foreach (PuzzleStep st in steps)
+            foreach (PuzzleStep step in steps)
             {
-                if (st.id == s) { st.completed = true; }
+                if (step.id == stepId) { step.completed = true; }
             }
         }
     }

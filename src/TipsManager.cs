@@ -237,9 +237,9 @@ public class TipsManager : MonoBehaviour
             case PuzzleType.Skeleton:
             {
                 // True once any of the first three items has been used.
-                bool hasAnyItem = puz.items[0].hasUsed || puz.items[1].hasUsed || puz.items[2].hasUsed;
+                bool hasUsedAnyItem = puz.items[0].hasUsed || puz.items[1].hasUsed || puz.items[2].hasUsed;
 
-                if (!hasAnyItem)
+                if (!hasUsedAnyItem)
                 {
                     if (!puz.tips.Contains("tips_skeleton_1"))
                     {
@@ -272,7 +272,7 @@ public class TipsManager : MonoBehaviour
                         }
                         else if (pItem.id == 11)
                         {
-                            // si no tiene el formulario y no ha visto su puzzle
+                            // Tip 4 until it has been given, and again once item 3 has been seen; otherwise 4.1 once.
                             if (!puz.tips.Contains("tips_skeleton_4") || puz.items[3].hasSeen)
                             {
                                 tipName = "tips_skeleton_4";
@@ -286,7 +286,7 @@ public class TipsManager : MonoBehaviour
                         }
                         else if (pItem.id == 12)
                         {
-                            tipName = tipName = "tips_skeleton_3";
+                            tipName = "tips_skeleton_3";
                         }
                     }
                     else if (!puz.steps[0].completed)
