@@ -263,10 +263,10 @@ public class ChickenBehaviour : AIPath {
 	/// </summary>
 	public Vector3 GetNearestPointToTarget(Vector3 p)
 	{
-		GraphNode gn = AstarPath.active.GetNearest(p).node;
-		if (gn != null)
+		GraphNode node = AstarPath.active.GetNearest(p).node;
+		if (node != null)
 		{
-			if (!gn.Walkable) {
+			if (!node.Walkable) {
 				return Vector3.zero;
 			} else {
 				return AstarPath.active.GetNearest (p).position;
@@ -281,38 +281,38 @@ public class ChickenBehaviour : AIPath {
     /// </summary>
     public void CheckNearestFood()
     {
-        Transform t = null;
-        float d = 0;
-        foreach (Transform tr in foodPositions)
+        Transform nearest = null;
+        float nearestDistance = 0;
+        foreach (Transform food in foodPositions)
         {
-            if (tr != null)
+            if (food != null)
             {
-                if (t == null)
+                if (nearest == null)
                 {
-                    if (tr != null)
+                    if (food != null)
                     {
-                        t = tr;
-                        d = GetDistanceBetween(transform.position, tr.position);
+                        nearest = food;
+                        nearestDistance = GetDistanceBetween(transform.position, food.position);
                     }
                 }
                 else
                 {
-                    float dis = GetDistanceBetween(transform.position, tr.position);
-                    if (dis < d)
+                    float distance = GetDistanceBetween(transform.position, food.position);
+                    if (distance < nearestDistance)
                     {
-                        t = tr;
-                        d = dis;
+                        nearest = food;
+                        nearestDistance = distance;
                     }
                 }
             }
         }
-        if (t == null)
+        if (nearest == null)
         {
             foodPosition = homePosition;
         }
         else
         {
-            foodPosition = t;
+            foodPosition = nearest;
         }
     }
 
@@ -429,7 +429,7 @@ public class ChickenBehaviour : AIPath {
 		target.y += 0.3f;
         Vector3 direction = target - origin;
         
-        if (Physics.Raycast(origin, direction, out hit, 0.5f, (int)layersToCheckWay))
+        if (Physics.Raycast(origin, direction, out hit, 0.5f, layersToCheckWay))
 		{
             return false;
         }
@@ -442,10 +442,10 @@ public class ChickenBehaviour : AIPath {
 	public bool IsWay(Vector3 from, Vector3 to)
 	{
 		if( AstarPath.active != null ) {
-			GraphNode gn = AstarPath.active.GetNearest(from, NNConstraint.Default).node;
-			GraphNode gsc = AstarPath.active.GetNearest(to , NNConstraint.Default).node;
+			GraphNode fromNode = AstarPath.active.GetNearest(from, NNConstraint.Default).node;
+			GraphNode toNode = AstarPath.active.GetNearest(to , NNConstraint.Default).node;
 
-			if( PathUtilities.IsPathPossible(gn, gsc) ) {
+			if( PathUtilities.IsPathPossible(fromNode, toNode) ) {
 				return true;
 			} else {
 				return false;

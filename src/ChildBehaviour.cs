@@ -100,10 +100,10 @@ public class ChildBehaviour : AIPath {
 	/// </summary>
 	public Vector3 GetNearestPointToTarget(Vector3 p)
 	{
-		GraphNode gn = AstarPath.active.GetNearest(p).node;
-		if (gn != null)
+		GraphNode node = AstarPath.active.GetNearest(p).node;
+		if (node != null)
 		{
-			if (!gn.Walkable) {
+			if (!node.Walkable) {
 				return Vector3.zero;
 			} else {
 				if( Vector3.Distance( AstarPath.active.GetNearest(p).position,p) < 0.6f)
@@ -214,8 +214,8 @@ public class ChildBehaviour : AIPath {
 	}
 
 	/// <summary>
-	/// Paths shorter than a random 1-3 points count as clear; otherwise the first up to 3 segments
-	/// are raycast 2 units at 0.2 height, and any hit means blocked. A null or empty path means
+	/// Paths shorter than a random 1-3 points count as clear; otherwise the segments between the first
+	/// up to 3 points are raycast 2 units at 0.2 height, and any hit means blocked. A null or empty path means
 	/// blocked.
 	/// </summary>
 	public bool IsWayInDirection(Path p)
@@ -232,11 +232,11 @@ public class ChildBehaviour : AIPath {
 			// Walks segments backward from index 2, casting from point i-1 toward point i.
 			for(int i = ((p.vectorPath.Count > 3)? 3 : p.vectorPath.Count) - 1; i > 0; i--)
 			{
-				Vector3 origin = p.vectorPath[i] + Vector3.up * 0.2f;
-				Vector3 direction = p.vectorPath[i-1] + Vector3.up * 0.2f;
-				Vector3 target =  origin - direction;
+				Vector3 segmentEnd = p.vectorPath[i] + Vector3.up * 0.2f;
+				Vector3 segmentStart = p.vectorPath[i-1] + Vector3.up * 0.2f;
+				Vector3 segmentDirection =  segmentEnd - segmentStart;
 
-				if (Physics.Raycast(direction, target, out hit, 2, (int)layersToCheckWay))
+				if (Physics.Raycast(segmentStart, segmentDirection, out hit, 2, layersToCheckWay))
 				{
 					return false;      
 				}
@@ -249,10 +249,10 @@ public class ChildBehaviour : AIPath {
 	public bool IsWay(Vector3 from, Vector3 to)
 	{
 		if( AstarPath.active != null ) {
-			GraphNode gn = AstarPath.active.GetNearest(from, NNConstraint.Default).node;
-			GraphNode gsc = AstarPath.active.GetNearest(to , NNConstraint.Default).node;
+			GraphNode fromNode = AstarPath.active.GetNearest(from, NNConstraint.Default).node;
+			GraphNode toNode = AstarPath.active.GetNearest(to , NNConstraint.Default).node;
 
-			if( PathUtilities.IsPathPossible(gn, gsc) ) {
+			if( PathUtilities.IsPathPossible(fromNode, toNode) ) {
 				return true;
 			} else {
 				return false;

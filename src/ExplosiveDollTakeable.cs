@@ -8,7 +8,7 @@ public class ExplosiveDollTakeable : TakeableObject
 
     public override void Touched(bool byPlayer = true, bool trapPlayer = false, ZombieBehaviour zb = null)
     {
-        // Ad readiness is sampled only on touch. The hide callbacks reuse this stored value.
+        // videoAvailable is sampled only on touch; the hide callbacks reuse this stored value.
         videoAvailable = AdsManager.instance.isRewardedAdReady("rechargedoll");
 
         if (PlayersManager.instance.GetCurrentController().isHidden)

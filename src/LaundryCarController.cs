@@ -41,8 +41,8 @@ public class LaundryCarController : MonoBehaviour
 		// restarted.
 		if (!this.carOnSchool)
 		{
-			// Skip the usual 200 s wait so the van enters at once. Line 82 puts the wait back for
-			// later cycles.
+			// Skip the usual 200 s wait so the van enters at once. CarEntering puts the wait back
+			// for later cycles.
 			this.timeToEnterCar = 0f;
 			base.StopCoroutine("CarEntering");
 			base.StartCoroutine("CarEntering");
@@ -55,31 +55,31 @@ public class LaundryCarController : MonoBehaviour
 		// the new visit.
 		if (this.baul.clothDirty && this.baul.clothInside)
 		{
-			foreach (GameObject gameObject in this.baul.dirtyClothPacks)
+			foreach (GameObject pack in this.baul.dirtyClothPacks)
 			{
-				gameObject.SetActive(false);
+				pack.SetActive(false);
 			}
 			this.baul.clothInside = false;
 		}
-		foreach (GameObject gameObject2 in this.baskets)
+		foreach (GameObject basket in this.baskets)
 		{
-			gameObject2.SetActive(true);
+			basket.SetActive(true);
 		}
-		foreach (GameObject gameObject3 in this.cleanBaskets)
+		foreach (GameObject cleanBasket in this.cleanBaskets)
 		{
-			gameObject3.SetActive(false);
+			cleanBasket.SetActive(false);
 		}
-		foreach (GameObject gameObject4 in NunDriverController.instance.elevatorBaskets)
+		foreach (GameObject elevatorBasket in NunDriverController.instance.elevatorBaskets)
 		{
-			gameObject4.SetActive(false);
+			elevatorBasket.SetActive(false);
 		}
-		foreach (GameObject gameObject5 in NunDriverController.instance.elevatorCleanBaskets)
+		foreach (GameObject elevatorCleanBasket in NunDriverController.instance.elevatorCleanBaskets)
 		{
-			gameObject5.SetActive(false);
+			elevatorCleanBasket.SetActive(false);
 		}
-		foreach (GameObject gameObject6 in NunDriverController.instance.elevatorNunClothes)
+		foreach (GameObject nunClothes in NunDriverController.instance.elevatorNunClothes)
 		{
-			gameObject6.SetActive(false);
+			nunClothes.SetActive(false);
 		}
 		// Snap the back doors shut, in 0.1 s, before the van reappears.
 		this.backDoorRight.DOLocalRotate(new Vector3(0f, 0f, 0f), 0.1f, RotateMode.Fast).SetEase(Ease.Linear);
@@ -92,8 +92,8 @@ public class LaundryCarController : MonoBehaviour
 		this.anim.Play("enter");
 		MasterAudio.PlaySound3DFollowTransform("car_motor", base.transform.GetChild(0), 1f, null, 0f, null);
 		MasterAudio.FadeSoundGroupToVolume("car_motor", 0.6f, 2f, null, false, true);
-		// Wait for the entry clip to finish, then fade the motor out over 2 s before the driver
-		// arrives.
+		// Wait for the entry clip to finish, then start a 2 s fade of the motor; the driver
+		// arrives 1 s later.
 		yield return new WaitForSeconds(this.anim["enter"].length);
 		MasterAudio.FadeSoundGroupToVolume("car_motor", 0f, 2f, null, true, true);
 		yield return new WaitForSeconds(1f);
