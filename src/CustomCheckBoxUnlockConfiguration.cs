@@ -7,11 +7,11 @@ public class CustomCheckBoxUnlockConfiguration : MonoBehaviour
 	public GameObject adsDisabledText;
 
 	/// <summary>
-	/// Exactly one label stays visible. When t is true, the enabled text shows.
+	/// Exactly one label stays visible. When adsEnabled is true, the enabled text shows.
 	/// </summary>
-	public void OnEnableAds(bool t)
+	public void OnEnableAds(bool adsEnabled)
 	{
-		adsEnabledText.SetActive(t);
-		adsDisabledText.SetActive(!t);
+		adsEnabledText.SetActive(adsEnabled);
+		adsDisabledText.SetActive(!adsEnabled);
 	}
 }

@@ -54,8 +54,8 @@ public class EasterEggsManager : MonoBehaviour
 		// camera. The item needs a Rigidbody.
 		if(usingEasterEgg && currentData.releaseOnDead && currentData.item != null && !currentData.item.activeSelf)
 		{
-			Vector3 offset = (SimpleSmoothMouseLook.instance.transform.position + Vector3.up*1.2f) + (SimpleSmoothMouseLook.instance.transform.forward.normalized * 0.2f);
-			currentData.item.transform.position = offset;
+			Vector3 dropPosition = (SimpleSmoothMouseLook.instance.transform.position + Vector3.up*1.2f) + (SimpleSmoothMouseLook.instance.transform.forward.normalized * 0.2f);
+			currentData.item.transform.position = dropPosition;
 			currentData.item.SetActive(true);
 			currentData.item.GetComponent<Rigidbody>().isKinematic = false;
 		}

@@ -511,7 +511,7 @@ public class TvBehaviour : TouchableElement
 
 		// The shared transparent material starts at alpha 0 and fades in over 1.5 s. The 2 s wait
 		// below outlasts the fade before the opaque material is swapped in.
-		Color32 currentColor = (Color32)picturesTrans.GetColor("_Color");
+		Color32 currentColor = picturesTrans.GetColor("_Color");
 		currentColor.a = 0;
 		picturesTrans.SetColor("_Color", currentColor);
 		pictures[completedCount].GetComponent<MeshRenderer>().material = picturesTrans;
@@ -530,10 +530,6 @@ public class TvBehaviour : TouchableElement
 
 		SimpleSmoothMouseLook.instance.transform.DOLookAt(transform.position - Vector3.up * 0.3f, 2f, AxisConstraint.None, null).SetEase(lookTv);
 
-		//Reproducir loop ruido tv
-
-		string soundLoop = "spin_device_loop";
-
 		yield return new WaitForSeconds(0.7f);
 
 		Vector3 finishAngle = table.localEulerAngles;
@@ -541,8 +537,9 @@ public class TvBehaviour : TouchableElement
 		finishAngle.y = chapter.angle + (360 * 3);
 
 		tv.Play("spin");
+		//Reproducir loop ruido tv
 		MasterAudio.PlaySound3DAtVector3("tv_static", this.transform.position);
-		MasterAudio.PlaySound3DAtTransform(soundLoop, this.transform);
+		MasterAudio.PlaySound3DAtTransform("spin_device_loop", this.transform);
 
 		// FastBeyond360 makes the table really spin the extra turns instead of taking the short
 		// way to the angle.
@@ -611,8 +608,6 @@ public class TvBehaviour : TouchableElement
 	/// </summary>
 	public void UnLockOnStartChapter()
 	{
-		int chapterID = currentChapter.chapterID;
-
 		// Chapter 3 - colegio
 		if (currentChapter.chapterID == 2)
 		{
