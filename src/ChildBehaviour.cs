@@ -214,9 +214,9 @@ public class ChildBehaviour : AIPath {
 	}
 
 	/// <summary>
-	/// Paths shorter than a random 1-3 points count as clear; otherwise the segments between the first
-	/// up to 3 points are raycast 2 units at 0.2 height, and any hit means blocked. A null or empty path means
-	/// blocked.
+	/// Paths shorter than a random 1-3 points count as clear; otherwise the segments between the
+	/// first up to 3 points are raycast 2 units at 0.2 height, and any hit means blocked. A null or
+	/// empty path means blocked.
 	/// </summary>
 	public bool IsWayInDirection(Path p)
 	{

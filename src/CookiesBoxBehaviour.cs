@@ -40,7 +40,8 @@ public class CookiesBoxBehaviour : TakeableObject {
 				// Landing on the floor resets the peak, so a bounce is measured from there.
 				lastMaxHeight = transform.position.y;
 			}
-			// Only floor impacts of 4 or more break it; any other impact above 1.25 just shows a hint.
+			// Only floor impacts of 4 or more break it; any other impact above 1.25 just shows a
+			// hint.
 			if (fallHeight >= 4 && col.collider.tag == "Floor") {
 				OnBreakBox ();
 			} else if (fallHeight > 1.25f) {

@@ -281,7 +281,8 @@ public class MiniGameLogicBehaviour : MonoBehaviour {
 	public void OnAddPoints(int p) {
 		MasterAudio.PlaySound("minigame_win_points");
 
-		// Points stay within 0 to 1000, as in OnRemovePoints, so a penalty never drives the score negative.
+		// Points stay within 0 to 1000, as in OnRemovePoints, so a penalty never drives the score
+		// negative.
 		currentPoints = Mathf.Clamp(currentPoints + p, 0, 1000);
 
 		// Restarting the coroutine keeps a single counter running, which steps uiPoints by one

@@ -882,9 +882,9 @@ public class NunDriverController : AIPath
                         yield return new WaitForSeconds(0.1f);
                         canMove = true;
 
-                        // On waking, unless fire or sight has already chosen her target, she fetches
-                        // clean laundry, or goes back to the car if she was carrying the chest's dirty
-                        // clothes.
+                        // On waking, unless fire or sight has already chosen her target, she
+                        // fetches clean laundry, or goes back to the car if she was carrying the
+                        // chest's dirty clothes.
                         if (seePlayer)
                         {
                             // Fire or sight has already chosen where she runs.

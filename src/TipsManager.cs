@@ -272,7 +272,8 @@ public class TipsManager : MonoBehaviour
                         }
                         else if (pItem.id == 11)
                         {
-                            // Tip 4 until it has been given, and again once item 3 has been seen; otherwise 4.1 once.
+                            // Tip 4 until it has been given, and again once item 3 has been
+                            // seen; otherwise 4.1 once.
                             if (!puz.tips.Contains("tips_skeleton_4") || puz.items[3].hasSeen)
                             {
                                 tipName = "tips_skeleton_4";
